@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+using System.Reflection;
+using System.IO;
+using System.Windows.Forms;
+
+namespace Set
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            string rootPath;
+
+            Assembly run = Assembly.GetExecutingAssembly();
+            string SetPath = run.Location;
+            // Strips the file name from the launcher's own path, so Setup.msi is looked up next to
+            // the launcher rather than in the working directory.
+            rootPath = SetPath.Remove(SetPath.LastIndexOf("\\"));
+
+            try
+            {
+                // The product counts as installed only if config.ini exists under the user's
+                // roaming AppData folder, not by asking Windows Installer.
+                string path2Conf = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\NBimer族助手\\config.ini";
+                if (File.Exists(path2Conf) == true)
+                {
+                    if (MessageBox.Show("您已安装本产品,是否需要卸载并继续安装？", "Nbimer族助手", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                    {
+                        Process UninstallPross = new Process();
+                        UninstallPross.StartInfo.FileName = @"C:\Windows\System32\msiexec.exe";
+                        // /qr runs the removal with a reduced user interface.
+                        UninstallPross.StartInfo.Arguments = @"/x {AFA9A5D9-42CE-4C6E-9784-583FB5F0B10A} /qr";
+                        UninstallPross.Start();
+                        if (UninstallPross.HasExited == true)
+                            UninstallPross.Kill();
+
+                        if (UninstallPross != null)
+                        {
+                            // Blocks until msiexec finishes removing the old product, so Setup.msi
+                            // is not started while the uninstall is still running.
+                            UninstallPross.WaitForExit();
+                            string execPath = rootPath + "\\Setup.msi";
+                            Process installPross = Process.Start(execPath);
+                        }
+                    }
+
+                }
+                else
+                {
+                    string execPath = rootPath + "\\Setup.msi";
+                    Process installPross = Process.Start(execPath);
+                }
+            }
+            catch
+            {
+
+            }
+          
+        }
+    }
+}
