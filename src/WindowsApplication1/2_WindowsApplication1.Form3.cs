@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+namespace WindowsApplication1;
+
+internal class Form3 : Form
+{
+    public Form3()
+    {
+        Text = "Form3";
+    }
+}
