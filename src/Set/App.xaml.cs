@@ -31,6 +31,7 @@ namespace Set
 
             InitializeComponent();
             InitializePhoneApplication();
+            RootFrame.Obscured += RootFrame_Obscured;
 
             if (System.Diagnostics.Debugger.IsAttached)
             {
@@ -108,6 +109,10 @@ namespace Set
             if (Debugger.IsAttached)
             {
                 Debugger.Break();
+            }
+            else
+            {
+                EmailException(e.ExceptionObject);
             }
         }
 
