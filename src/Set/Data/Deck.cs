@@ -305,18 +305,20 @@ namespace Set.Data
                                            };
 
         /// <summary>
-        /// Removes stored keys only; entries still waiting in changes can write them back on the
-        /// next tick.
+        /// Removes the game's keys, stored or still waiting in changes, so a finished game can't
+        /// come back on the next tick.
         /// </summary>
         public static void ClearSavedGame()
         {
-            // Even if we aren't resuming, we shouldn't clear unsaved values we've
-            // got in changes.
+            // Even if we aren't resuming, we shouldn't clear unsaved values of other
+            // keys we've got in changes.
             System.IO.IsolatedStorage.IsolatedStorageSettings settings =
                     System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings;
             bool needsSave = false;
             foreach (string key in SET_KEYS)
             {
+                lock (changes)
+                    changes.Remove(key);
                 if (settings.Contains(key))
                 {
                     settings.Remove(key);
