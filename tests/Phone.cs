@@ -111,6 +111,20 @@ namespace Tests
 
         public static Color Accent => (Color)Application.Current.Resources["PhoneAccentColor"];
 
+        /// <summary>Waits, up to the given time, until the condition holds while the UI is still.</summary>
+        public static bool WaitFor(App app, Func<bool> condition, int milliseconds = 3000)
+        {
+            for (var watch = System.Diagnostics.Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds; Thread.Sleep(20))
+                lock (app.RootFrame.Dispatcher)
+                    if (condition())
+                        return true;
+            return false;
+        }
+
+        /// <summary>The text in a grid's cell.</summary>
+        public static string Cell(App app, string grid, int row, int col) =>
+            Named<Grid>(app, grid).Children.OfType<TextBlock>().First(t => Grid.GetRow(t) == row && Grid.GetColumn(t) == col).Text;
+
         /// <summary>What the action prints, answering its questions with the given lines.</summary>
         public static string Output(Action action, string answers = "")
         {
