@@ -85,6 +85,9 @@ namespace Tests
 
         public static string Text(App app, string name) => Named<TextBlock>(app, name).Text;
 
+        /// <summary>The game's clock, or -1 before its first tick.</summary>
+        public static int Clock(App app) => int.TryParse(Text(app, "Time"), out int seconds) ? seconds : -1;
+
         public static T Page<T>(App app) => Assert.IsType<T>(app.RootFrame.Content);
 
         /// <summary>The card codes in a grid of cards, by row and column, read off their shapes.</summary>

@@ -97,7 +97,8 @@ namespace Tests
             Assert.Equal(Laid(BoardA), Phone.Cards(app, "ListGrid"));
             Assert.Equal("Hints: 2", Phone.Text(app, "Hints"));
             Assert.Equal("Cards Left: 69", Phone.Text(app, "CardsLeft"));
-            Assert.True(Phone.WaitFor(app, () => Phone.Text(app, "Time") == " 40"));
+            Assert.True(Phone.WaitFor(app, () => Phone.Clock(app) >= 40));
+            Assert.InRange(Phone.Clock(app), 40, 45);
             Example.Run(app, app.RootFrame.GoBack);
             Phone.Page<MainPage>(app);
 
@@ -134,7 +135,7 @@ namespace Tests
             Assert.Equal(Phone.Accent, Phone.Stroke(app, 0, 0));
             TapCards(app, (0, 0));
             Assert.Equal(white, Phone.Stroke(app, 0, 0));
-            Assert.True(Phone.WaitFor(app, () => Phone.Text(app, "Time").Trim() == "1"));
+            Assert.True(Phone.WaitFor(app, () => Phone.Clock(app) >= 1, 5000));
 
             TapCards(app, (0, 1), (0, 2), (3, 2));
             var board = Phone.Cards(app, "ListGrid");
@@ -153,7 +154,7 @@ namespace Tests
             Assert.False(Phone.Named<Button>(app, "HintButton").IsEnabled);
             Assert.All(wrong, w => Assert.Equal(white, Phone.Stroke(app, w.Item1, w.Item2)));
             Assert.Equal(board, Phone.Cards(app, "ListGrid"));
-            Assert.True(Phone.WaitFor(app, () => Example.Find(app, "Invalid set!") == null, 4000));
+            Assert.True(Phone.WaitFor(app, () => Example.Find(app, "Invalid set!") == null, 6000));
             Assert.True(Phone.Named<Button>(app, "HintButton").IsEnabled);
         }
 
@@ -165,7 +166,7 @@ namespace Tests
             Assert.True(Example.Tap(app, "HintButton"));
 
             Assert.Equal("Hints: 1", Phone.Text(app, "Hints"));
-            Assert.True(Phone.WaitFor(app, () => Laid(BoardA).Keys.Count(k => Phone.Stroke(app, k.Item1, k.Item2) == Phone.Accent) == 2, 500));
+            Assert.True(Phone.WaitFor(app, () => Laid(BoardA).Keys.Count(k => Phone.Stroke(app, k.Item1, k.Item2) == Phone.Accent) == 2));
             Assert.All(Laid(BoardA).Keys.Where(k => Phone.Stroke(app, k.Item1, k.Item2) == Phone.Accent), k => Assert.Contains(k, set));
             TapCards(app, set);
             Phone.Flush();

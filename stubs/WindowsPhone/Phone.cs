@@ -13,21 +13,14 @@ namespace System.Windows.Navigation
 
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(Uri uri, object content, NavigationMode mode)
-        {
-            Uri = uri; Content = content; NavigationMode = mode;
-        }
-        public Uri Uri { get; }
-        public object Content { get; }
+        public NavigationEventArgs(NavigationMode mode) { NavigationMode = mode; }
         public NavigationMode NavigationMode { get; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public NavigationFailedEventArgs(Uri uri, Exception exception) { Uri = uri; Exception = exception; }
-        public Uri Uri { get; }
+        public NavigationFailedEventArgs(Exception exception) { Exception = exception; }
         public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
 
     public class NavigationContext
@@ -102,10 +95,7 @@ namespace Microsoft.Phone.Controls
                 }
                 catch (Exception e)
                 {
-                    var failed = new NavigationFailedEventArgs(source, e);
-                    NavigationFailed?.Invoke(this, failed);
-                    if (failed.Handled)
-                        return;
+                    NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(e));
                     throw;
                 }
                 var page = (PhoneApplicationPage)Activator.CreateInstance(type);
@@ -120,7 +110,7 @@ namespace Microsoft.Phone.Controls
                     }
                 if (Content is PhoneApplicationPage old)
                     backStack.Push(old);
-                Show(page, source, NavigationMode.New);
+                Show(page, NavigationMode.New);
             });
             return true;
         }
@@ -129,7 +119,7 @@ namespace Microsoft.Phone.Controls
         {
             if (!CanGoBack)
                 throw new InvalidOperationException("Nothing to go back to.");
-            Run(() => Show(backStack.Pop(), null, NavigationMode.Back));
+            Run(() => Show(backStack.Pop(), NavigationMode.Back));
         }
 
         public void RemoveBackEntry()
@@ -138,9 +128,9 @@ namespace Microsoft.Phone.Controls
                 backStack.Pop();
         }
 
-        private void Show(PhoneApplicationPage page, Uri uri, NavigationMode mode)
+        private void Show(PhoneApplicationPage page, NavigationMode mode)
         {
-            var args = new NavigationEventArgs(uri, page, mode);
+            var args = new NavigationEventArgs(mode);
             (Content as PhoneApplicationPage)?.NavigatedFrom(args);
             Content = page;
             page.NavigatedTo(args);

@@ -146,7 +146,7 @@ namespace System.Windows
 
     public class Style { }
 
-    public enum MessageBoxButton { OK, OKCancel }
+    public enum MessageBoxButton { OKCancel }
     public enum MessageBoxResult { None, OK, Cancel }
 
     public static class MessageBox
@@ -154,10 +154,8 @@ namespace System.Windows
         /// <summary>Prints the box and reads the answer, "ok" or "cancel", from standard input.</summary>
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            Console.WriteLine("[MessageBox] {0}\n{1}\n{2}", caption, messageBoxText,
-                button == MessageBoxButton.OK ? "(ok)" : "(ok / cancel)");
-            string answer = Console.ReadLine();
-            return button == MessageBoxButton.OK || "ok".Equals(answer?.Trim(), StringComparison.OrdinalIgnoreCase)
+            Console.WriteLine("[MessageBox] {0}\n{1}\n(ok / cancel)", caption, messageBoxText);
+            return "ok".Equals(Console.ReadLine()?.Trim(), StringComparison.OrdinalIgnoreCase)
                 ? MessageBoxResult.OK : MessageBoxResult.Cancel;
         }
     }
