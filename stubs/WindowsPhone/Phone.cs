@@ -2,7 +2,6 @@
 // the mail composer) and the advertising SDK's AdControl.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;

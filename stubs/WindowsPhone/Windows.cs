@@ -147,7 +147,7 @@ namespace System.Windows
     public class Style { }
 
     public enum MessageBoxButton { OKCancel }
-    public enum MessageBoxResult { None, OK, Cancel }
+    public enum MessageBoxResult { OK, Cancel }
 
     public static class MessageBox
     {
