@@ -119,9 +119,10 @@ namespace Phone
                     alive = Run(app, app.RootFrame.RaiseObscured);
                 else if (words[0] == "tap" && words.Length > 1)
                 {
-                    bool cell = words.Length > 3 && int.TryParse(words[words.Length - 2], out _) && int.TryParse(words[words.Length - 1], out _);
+                    int row = -1, col = -1;
+                    bool cell = words.Length > 3 && int.TryParse(words[words.Length - 2], out row) & int.TryParse(words[words.Length - 1], out col);
                     string target = string.Join(" ", words.Skip(1).Take(words.Length - (cell ? 3 : 1)));
-                    alive = cell ? Tap(app, target, int.Parse(words[words.Length - 2]), int.Parse(words[words.Length - 1])) : Tap(app, target);
+                    alive = cell ? Tap(app, target, row, col) : Tap(app, target);
                 }
                 else
                 {

@@ -138,8 +138,7 @@ namespace System.Windows.Media
 
     public class FontFamily
     {
-        public FontFamily(string familyName) { Source = familyName; }
-        public string Source { get; }
+        public FontFamily(string familyName) { }
     }
 
     public abstract class ImageSource { }
@@ -147,11 +146,10 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    /// <summary>Keeps its address only; nothing is loaded or decoded.</summary>
+    /// <summary>Nothing is loaded or decoded.</summary>
     public class BitmapImage : ImageSource
     {
-        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
-        public Uri UriSource { get; }
+        public BitmapImage(Uri uriSource) { }
     }
 }
 
