@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Advertising.Mobile.UI;
@@ -232,6 +233,13 @@ namespace Tests
             Assert.Matches("^[0-9]+$", Phone.Text(app, "Time"));
             Assert.Equal(hinted, int.Parse(Phone.Cell(app, "ListGrid", 5, 1)));
             Assert.Single(Phone.Named<Grid>(app, "LayoutRoot").Children.OfType<AdControl>());
+
+            // The table read first, before anything else has loaded the history, as on a new start.
+            Phone.Flush();
+            foreach (string field in new[] { "Loaded", "TypeCounts", "TypeTimes" })
+                typeof(SetHistory).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, field == "Loaded" ? (object)false : null);
+            SetHistory.GetTimes(out string[] counts, out string[] times);
+            Assert.Equal(hinted, int.Parse(counts[0]));
         }
 
         [Fact]

@@ -23,7 +23,9 @@ namespace Set.Data
         /// <returns></returns>
         public static string GetGames()
         {
-            // dont check if history is loaded. this is just a count
+            if (!IsLoaded())
+                LoadHistory();
+
             return "" + TotalCount;
         }
 
@@ -68,6 +70,9 @@ namespace Set.Data
         /// <param name="times">reference to the average time</param>
         public static void GetTimes(out string[] counts, out string[] times)
         {
+            if (!IsLoaded())
+                LoadHistory();
+
             // Five slots: index 0 holds hints and indexes 1 to 4 hold 1 to 4 differing attributes.
             counts = new string[5];
             times = new string[5];
