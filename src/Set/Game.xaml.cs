@@ -624,6 +624,9 @@ namespace Set
             {
                 _hintTimer.Dispose();
                 _hintTimer = null;
+                // A card stopped while lit gets its own colour back.
+                foreach (Card c in this._hintSet.Keys)
+                    c.ChangeColor(this.GetOffColor(c), true);
             }
         }
     }
