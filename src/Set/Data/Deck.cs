@@ -20,6 +20,11 @@ namespace Set.Data
         private const int SAVE_FREQ = 1000;
 
         /// <summary>
+        /// Stays set after a failed save, so the next tick saves again.
+        /// </summary>
+        private static bool needsSave = false;
+
+        /// <summary>
         /// Runs on a timer thread every second; only values that differ from what is stored are
         /// written.
         /// </summary>
@@ -27,7 +32,6 @@ namespace Set.Data
         {
             System.IO.IsolatedStorage.IsolatedStorageSettings settings =
                 System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings;
-            bool needsSave = false;
             lock (changes)
             {
                 foreach (string k in changes.Keys)
@@ -52,6 +56,7 @@ namespace Set.Data
                         // Should not actually generate an exception.
                         return;
                     }
+                    needsSave = false;
                 }
                 changes.Clear();
             }
@@ -315,21 +320,21 @@ namespace Set.Data
             System.IO.IsolatedStorage.IsolatedStorageSettings settings =
                     System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings;
             bool needsSave = false;
-            foreach (string key in SET_KEYS)
+            // One lock over it all, so the timer's Save can't write the settings in between.
+            lock (changes)
             {
-                lock (changes)
+                foreach (string key in SET_KEYS)
+                {
                     changes.Remove(key);
-                if (settings.Contains(key))
-                {
-                    settings.Remove(key);
-                    needsSave = true;
+                    if (settings.Contains(key))
+                    {
+                        settings.Remove(key);
+                        needsSave = true;
+                    }
                 }
-            }
-            if (needsSave)
-                lock (changes)
-                {
+                if (needsSave)
                     settings.Save();
-                }
+            }
         }
     }
 
