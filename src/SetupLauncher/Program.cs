@@ -34,16 +34,19 @@ namespace Set
                         // /qr runs the removal with a reduced user interface.
                         UninstallPross.StartInfo.Arguments = @"/x {AFA9A5D9-42CE-4C6E-9784-583FB5F0B10A} /qr";
                         UninstallPross.Start();
+                        // Kill throws on a process that has already exited, which would skip Setup.msi.
                         if (UninstallPross.HasExited == true)
-                            UninstallPross.Kill();
+                            try { UninstallPross.Kill(); } catch (InvalidOperationException) { }
 
                         if (UninstallPross != null)
                         {
                             // Blocks until msiexec finishes removing the old product, so Setup.msi
                             // is not started while the uninstall is still running.
                             UninstallPross.WaitForExit();
+                            UninstallPross.Dispose();
                             string execPath = rootPath + "\\Setup.msi";
                             Process installPross = Process.Start(execPath);
+                            installPross?.Dispose();
                         }
                     }
 
@@ -52,11 +55,12 @@ namespace Set
                 {
                     string execPath = rootPath + "\\Setup.msi";
                     Process installPross = Process.Start(execPath);
+                    installPross?.Dispose();
                 }
             }
-            catch
+            catch (Exception e)
             {
-
+                MessageBox.Show(e.Message);
             }
           
         }
