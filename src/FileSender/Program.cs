@@ -13,6 +13,7 @@ namespace SET
             //se obtiene el directorio donde se encuentra el archivo a enviar
             StreamReader read = new StreamReader(@".\ENVIOS\direccion.txt");
             string linea  = read.ReadLine();
+            read.Close();
             string dondex = linea;
             //se obtiene la direccion del servidor al cual enviar el archivo
             var datos = dondex.Split('+');
@@ -21,12 +22,13 @@ namespace SET
             string carpeta = datos[1];
             string nomarchivo = datos[2];
             int tectpk=0;
+            Socket socket = null;
             try
             {
                 // se obtiene la direccion ip del servidor para establecer la conexion
                 IPEndPoint ep = new IPEndPoint(IPAddress.Parse(direccion), 5656);
                 // se define un nuevo socket
-                Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
+                socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
 
                 // Nombre del archivo a enviar
                 byte[] fileNameByte = Encoding.ASCII.GetBytes(nomarchivo);
@@ -69,6 +71,8 @@ namespace SET
             {
                 // This catch covers a bad address, an unreadable file, and connect or send
                 // failures.
+                if (socket != null)
+                    socket.Close();
                 string[] nco = nomarchivo.Split('.');
                 StreamWriter confirmar = new StreamWriter(@".\ENVIOS\" + nco[0] + "err.txt");
                 confirmar.WriteLine("Error en el envio del archivo "+ error.Message);
