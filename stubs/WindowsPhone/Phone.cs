@@ -16,11 +16,7 @@ namespace System.Windows.Navigation
         public NavigationMode NavigationMode { get; }
     }
 
-    public class NavigationFailedEventArgs : EventArgs
-    {
-        public NavigationFailedEventArgs(Exception exception) { Exception = exception; }
-        public Exception Exception { get; }
-    }
+    public class NavigationFailedEventArgs : EventArgs { }
 
     public class NavigationContext
     {
@@ -92,9 +88,9 @@ namespace Microsoft.Phone.Controls
                 {
                     type = XamlReader.ClassOf(Application.Current.GetType().Assembly, parts[0]);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(e));
+                    NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
                     throw;
                 }
                 var page = (PhoneApplicationPage)Activator.CreateInstance(type);
