@@ -11,13 +11,7 @@ internal  class Form0 : Microsoft.VisualBasic.ApplicationServices.WindowsFormsAp
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
     internal static void Main(string[] args)
     {
-        try
-        {
-            SetCompatibleTextRendering((Microsoft.VisualBasic.ApplicationServices.WindowsFormsApplicationBase.UseCompatibleTextRendering));
-        }
-        finally
-        {
-        }
+        SetCompatibleTextRendering(UseCompatibleTextRendering);
         My.MyAccessors.Application.Run(args);
     }
 

@@ -132,10 +132,7 @@ internal sealed class MyAccessors
                 }
                 catch (TargetInvocationException ex) when (SetProjectError(ex) && ex.InnerException != null)
                 {
-                    string resourceKey = "WinForms_SeeInnerException";
-                    string[] arguments = new string[1];
-                    arguments[0] = ex.InnerException.Message;
-                    string message = Utils.GetResourceString(resourceKey, arguments);
+                    string message = Utils.GetResourceString("WinForms_SeeInnerException", ex.InnerException.Message);
                     throw new System.InvalidOperationException(message, ex.InnerException);
                 }
             }
@@ -193,8 +190,7 @@ internal sealed class MyAccessors
         {
             if (instance == null)
             {
-                T result = System.Activator.CreateInstance<T>();
-                return result;
+                return System.Activator.CreateInstance<T>();
             }
             return instance;
         }
@@ -242,11 +238,11 @@ internal sealed class MyAccessors
             [System.Diagnostics.DebuggerHidden()]
             get
             {
-                if (MyAccessors.PerThreadHolder<T>.instance == null)
+                if (instance == null)
                 {
-                    MyAccessors.PerThreadHolder<T>.instance = System.Activator.CreateInstance<T>();
+                    instance = System.Activator.CreateInstance<T>();
                 }
-                return MyAccessors.PerThreadHolder<T>.instance;
+                return instance;
             }
         }
         
