@@ -51,15 +51,15 @@ namespace Set
         public Game()
         {
             InitializeComponent();
-            lock (InsteanceLock)
+            lock (InstanceLock)
             {
-                Insteance = this;
+                Instance = this;
             }
         }
 
-        private static Game Insteance = null;
+        private static Game Instance = null;
         private static NavigationService Service = null;
-        private const string InsteanceLock = "lock";
+        private const string InstanceLock = "lock";
 
         /// <summary>
         /// Called from outside the page to stop the clock and the hint flashing on whichever Game
@@ -67,15 +67,15 @@ namespace Set
         /// </summary>
         public static void KillMeHarder()
         {
-            lock (InsteanceLock)
+            lock (InstanceLock)
             {
-                if (Insteance == null || Insteance._timer == null)
+                if (Instance == null || Instance._timer == null)
                 {
                     return;
                 }
 
-                Insteance.KillTimer();
-                Insteance.KillHint();
+                Instance.KillTimer();
+                Instance.KillHint();
             }
         }
 
@@ -85,11 +85,11 @@ namespace Set
         /// </summary>
         public static NavigationService ShouldKillMe()
         {
-            lock (InsteanceLock)
+            lock (InstanceLock)
             {
                 // _timer is null after the game ends or after navigating away, which is what marks
                 // the page as not live.
-                return (Insteance == null || Insteance._timer == null) ? null : Service;
+                return (Instance == null || Instance._timer == null) ? null : Service;
             }
         }
 
@@ -170,7 +170,7 @@ namespace Set
             this.Init(newGame && newString != null);
             this.AddAd();
 
-            lock (InsteanceLock)
+            lock (InstanceLock)
             {
                 Service = this.NavigationService;
             }
@@ -202,8 +202,8 @@ namespace Set
             DateTime start = _startTime.Value;
             // Ticks are 100 ns units, so 10,000 ticks make a millisecond and 10,000,000 a second;
             // 25,000,000 ticks give 2 seconds, plus the seconds restored from a saved game.
-            long diffTicks = (now.Ticks - start.Ticks) / 10000 / 1000; // divide by 10^^4 to get milliseconds, and 10^^3 to get seconds
-            int seconds = (int)diffTicks + _additionalSecs;
+            long diffSecs = (now.Ticks - start.Ticks) / 10000 / 1000; // divide by 10^^4 to get milliseconds, and 10^^3 to get seconds
+            int seconds = (int)diffSecs + _additionalSecs;
 
             // The running total is saved on every tick, so a resumed game keeps its elapsed time;
             // with _startTime null the count starts from zero again, on top of _additionalSecs.
@@ -314,7 +314,7 @@ namespace Set
                     {
                         Size size = board.Selected[b];
                         int i = (int)size.Width;
-                        int j = (int)board.Selected[b].Height;
+                        int j = (int)size.Height;
                         this.ReplaceCard(i, j, b);
                     }
                     else
@@ -410,7 +410,7 @@ namespace Set
             Grid.SetRow(notice, 0);
             this._errorGrid.Children.Add(notice);
 
-            this._errorGrid.RowDefinitions.Add(new RowDefinition());;
+            this._errorGrid.RowDefinitions.Add(new RowDefinition());
 
             this._cardGrid = new Grid();
             this._cardGrid.RowDefinitions.Add(new RowDefinition());

@@ -48,8 +48,7 @@ namespace Set.Data
                 // Cheating... this might not be a great idea.
                 if (_touchColor != Colors.White)
                     return _touchColor;
-                Color phone = (Color)(Application.Current.Resources["PhoneAccentColor"]);
-                _touchColor = phone;
+                _touchColor = (Color)Application.Current.Resources["PhoneAccentColor"];
                 return _touchColor;
             }
         }
