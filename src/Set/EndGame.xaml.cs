@@ -37,11 +37,11 @@ namespace Set
                 this.NavigationService.RemoveBackEntry();
             }
             IDictionary<string, string> param = this.NavigationContext.QueryString;
-            string times = GetParam(param, "times");
-            string time = GetParam(param, "time");
-            string counts = GetParam(param, "counts");
-            string best = GetParam(param, "best");
-            string worst = GetParam(param, "worst");
+            string times = GetParam(param, SetConstants.TimesParam);
+            string time = GetParam(param, SetConstants.TimeParam);
+            string counts = GetParam(param, SetConstants.CountsParam);
+            string best = GetParam(param, SetConstants.BestParam);
+            string worst = GetParam(param, SetConstants.WorstParam);
             Time.Text = time;
             // Expects the times, counts, best and worst query values to be present; Split would
             // fail on null.

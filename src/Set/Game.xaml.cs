@@ -157,7 +157,7 @@ namespace Set
             // it, so Back leaves the game instead of returning to that chooser.
             if (e.NavigationMode == NavigationMode.New)
             {
-                if (this.NavigationService.CanGoBack && this.NavigationContext.QueryString.ContainsKey("removeBack"))
+                if (this.NavigationService.CanGoBack && this.NavigationContext.QueryString.ContainsKey(SetConstants.RemoveBack))
                 {
                     this.NavigationService.RemoveBackEntry();
                 }
@@ -166,7 +166,7 @@ namespace Set
             string newString = null;
             // A new game needs both a New navigation and a "new" query key; any other arrival,
             // such as coming back to the page, resumes the saved board.
-            bool newGame = e.NavigationMode == NavigationMode.New && this.NavigationContext.QueryString.TryGetValue("new", out newString);
+            bool newGame = e.NavigationMode == NavigationMode.New && this.NavigationContext.QueryString.TryGetValue(SetConstants.NewParam, out newString);
             this.Init(newGame && newString != null);
             this.AddAd();
 
@@ -548,7 +548,7 @@ namespace Set
             string x = String.Concat("time=", time);
             x += "&" + board.GetParamString();
 
-            string uri = ("/EndGame.xaml?" + x);
+            string uri = SetConstants.GameOverPage + x;
             this.NavigationService.Navigate(new Uri(uri, UriKind.Relative));
             return true;
         }

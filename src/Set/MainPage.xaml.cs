@@ -68,24 +68,24 @@ namespace Set
             // A saved deck means an unfinished game, so the player goes to the resume page instead
             // of starting fresh.
             if (GameSaver.GetDeckString() != null)
-                NavigationService.Navigate(new Uri("/Resume.xaml?", UriKind.Relative));
+                NavigationService.Navigate(new Uri(SetConstants.ResumePage, UriKind.Relative));
             else
-                NavigationService.Navigate(new Uri("/Game.xaml?new=true", UriKind.Relative));
+                NavigationService.Navigate(new Uri(SetConstants.GamePageNew, UriKind.Relative));
         }
 
         private void HowToPlay(object sender, GestureEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/HowTo.xaml?", UriKind.Relative));
+            NavigationService.Navigate(new Uri(SetConstants.HowToPage, UriKind.Relative));
         }
 
         private void ViewStats(object sender, GestureEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/History.xaml?", UriKind.Relative));
+            NavigationService.Navigate(new Uri(SetConstants.StatsPage, UriKind.Relative));
         }
 
         private void About(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/About.xaml?", UriKind.Relative));
+            NavigationService.Navigate(new Uri(SetConstants.AboutPage, UriKind.Relative));
         }
     }
 }

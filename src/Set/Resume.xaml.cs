@@ -22,7 +22,7 @@ namespace Set
             // board.
             Set.Data.GameSaver.ClearSavedGame();
             
-            string uri = "/Game.xaml?new=true&removeBack=true";
+            string uri = Set.Data.SetConstants.GamePageNew + "&" + Set.Data.SetConstants.RemoveBackTrue;
             this.NavigationService.Navigate(new Uri(uri, UriKind.Relative));
         }
 
@@ -30,7 +30,7 @@ namespace Set
         {
             // Without "new", the game page loads the saved board; removeBack drops this page from
             // history.
-            string uri = "/Game.xaml?removeBack=true";
+            string uri = Set.Data.SetConstants.GamePage + Set.Data.SetConstants.RemoveBackTrue;
             this.NavigationService.Navigate(new Uri(uri, UriKind.Relative));
         }
     }

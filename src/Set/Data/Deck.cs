@@ -110,12 +110,12 @@ namespace Set.Data
 
         public static bool PlayedBefore()
         {
-            return Retrieve("PlayedBefore") != null;
+            return Retrieve(SetConstants.PlayedKey) != null;
         }
 
         public static void MarkPlayed()
         {
-            AddToSave("PlayedBefore", "true");
+            AddToSave(SetConstants.PlayedKey, "true");
         }
 
         protected static long RetrieveLong(string key, long defaultValue)
@@ -145,7 +145,7 @@ namespace Set.Data
                         result += c.GetString();
                 }
             }
-            AddToSave("CurrentBoard", result);
+            AddToSave(SetConstants.BoardKey, result);
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Set.Data
         /// </summary>
         public static List<Card[]> GetBoard(int cols)
         {
-            string result = Retrieve("CurrentBoard");
+            string result = Retrieve(SetConstants.BoardKey);
             if (result == null)
                 return null;
 
@@ -203,23 +203,23 @@ namespace Set.Data
 
         public static void SaveSpeedSet(bool isFast, string set, int time)
         {
-            AddToSave(isFast ? "FastestSet" : "SlowestSet", set);
-            AddToSave(isFast ? "FastestSetTime" : "SlowestSetTime", time.ToString());
+            AddToSave(isFast ? SetConstants.FastestSetKey : SetConstants.SlowestSetKey, set);
+            AddToSave(isFast ? SetConstants.FastestSetTimeKey : SetConstants.SlowestSetTimeKey, time.ToString());
         }
 
         public static void GetSpeedSet(out string fastest, 
             out string slowest, out int fastTime, out int slowTime)
         {
-            fastest = Retrieve("FastestSet");
-            slowest = Retrieve("SlowestSet");
-            fastTime = RetrieveInt("FastestSetTime", 0);
-            slowTime = RetrieveInt("SlowestSetTime", 0);
+            fastest = Retrieve(SetConstants.FastestSetKey);
+            slowest = Retrieve(SetConstants.SlowestSetKey);
+            fastTime = RetrieveInt(SetConstants.FastestSetTimeKey, 0);
+            slowTime = RetrieveInt(SetConstants.SlowestSetTimeKey, 0);
         }
 
         public static void GetSetCounts(out int[] setCounts, out int[] setTimes)
         {
-            setCounts = LoadArr("SetCounts");
-            setTimes = LoadArr("SetTimes");
+            setCounts = LoadArr(SetConstants.SetCountKey);
+            setTimes = LoadArr(SetConstants.SetTimesKey);
         }
 
         /// <summary>
@@ -244,69 +244,69 @@ namespace Set.Data
 
         public static void SaveSetCounts(int[] setInfo, bool isTimes)
         {
-            string key = isTimes ? "SetTimes" : "SetCounts";
+            string key = isTimes ? SetConstants.SetTimesKey : SetConstants.SetCountKey;
             SaveArr(key, setInfo);
         }
 
         public static void SaveSetTimeAddition(int secs)
         {
-            AddToSave("LastSetTime", secs.ToString());
+            AddToSave(SetConstants.SetTimeKey, secs.ToString());
         }
 
         public static void SaveTimeAddition(int secs)
         {
-            AddToSave("GameTime", secs.ToString());
+            AddToSave(SetConstants.TimeKey, secs.ToString());
         }
 
         public static int GetTimeAddition()
         {
-            return RetrieveInt("GameTime", 0);
+            return RetrieveInt(SetConstants.TimeKey, 0);
         }
 
         public static int GetLastTimeAddition()
         {
-            return RetrieveInt("LastSetTime", 0);
+            return RetrieveInt(SetConstants.SetTimeKey, 0);
         }
 
         public static void SaveHintCount(int hints)
         {
-            AddToSave("GameHints", hints.ToString());
+            AddToSave(SetConstants.HintKey, hints.ToString());
         }
 
         public static int GetHintCount()
         {
-            return RetrieveInt("GameHints", 0);
+            return RetrieveInt(SetConstants.HintKey, 0);
         }
 
         public static void StartGame()
         {
-            AddToSave("SavedSession", "true");
+            AddToSave(SetConstants.SavedSessionKey, "true");
         }
 
         public static bool HasSavedGame()
         {
-            return Retrieve("SavedSession") != null;
+            return Retrieve(SetConstants.SavedSessionKey) != null;
         }
 
         public static string GetDeckString()
         {
-            return Retrieve("GameDeck");
+            return Retrieve(SetConstants.DeckKey);
         }
 
         public static void SaveDeckString(string deck)
         {
-            AddToSave("GameDeck", deck);
+            AddToSave(SetConstants.DeckKey, deck);
         }
 
         /// <summary>
-        /// Listing CurrentBoard twice is harmless, because the second time Contains is already
+        /// Listing BoardKey twice is harmless, because the second time Contains is already
         /// false.
         /// </summary>
         private static string[] SET_KEYS = {
-                                               "GameHints", "GameTime", "SavedSession", 
-                                               "GameDeck", "CurrentBoard", "CurrentBoard",
-                                               "SetCounts", "SetTimes", "SlowestSet", 
-                                               "FastestSet", "SlowestSetTime", "FastestSetTime"
+                                               SetConstants.HintKey, SetConstants.TimeKey, SetConstants.SavedSessionKey, 
+                                               SetConstants.DeckKey, SetConstants.BoardKey, SetConstants.BoardKey,
+                                               SetConstants.SetCountKey, SetConstants.SetTimesKey, SetConstants.SlowestSetKey, 
+                                               SetConstants.FastestSetKey, SetConstants.SlowestSetTimeKey, SetConstants.FastestSetTimeKey
                                            };
 
         /// <summary>

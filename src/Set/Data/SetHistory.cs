@@ -74,8 +74,8 @@ namespace Set.Data
                 LoadHistory();
 
             // Five slots: index 0 holds hints and indexes 1 to 4 hold 1 to 4 differing attributes.
-            counts = new string[5];
-            times = new string[5];
+            counts = new string[Board.SET_TYPES_LEN];
+            times = new string[Board.SET_TYPES_LEN];
 
             for (int i = 0; i < counts.Length; i++)
             {
@@ -98,20 +98,18 @@ namespace Set.Data
                 if (Loaded)
                     return;
 
-                // The stored keys keep these spellings; renaming them would lose the saved
-                // history.
-                BestTime = RetrieveInt("BestlTime", int.MaxValue);
-                TotalTime = RetrieveLong("ToatalTime", 0);
-                TotalCount = RetrieveLong("ToatalCount", 0);
+                BestTime = RetrieveInt(SetConstants.BestTimeKey, int.MaxValue);
+                TotalTime = RetrieveLong(SetConstants.TotalTimeKey, 0);
+                TotalCount = RetrieveLong(SetConstants.TotalCountKey, 0);
 
-                TypeCounts = LoadLongArr("TypeCounts");
-                TypeTimes = LoadLongArr("TypeTimes");
+                TypeCounts = LoadLongArr(SetConstants.TypeCountsKey);
+                TypeTimes = LoadLongArr(SetConstants.TypeTimesKey);
 
                 // If either array is missing, both are reset so counts and times stay aligned.
                 if (TypeCounts == null || TypeTimes == null)
                 {
-                    TypeCounts = new long[5];
-                    TypeTimes = new long[5];
+                    TypeCounts = new long[Board.SET_TYPES_LEN];
+                    TypeTimes = new long[Board.SET_TYPES_LEN];
                 }
 
                 Loaded = true;
@@ -130,12 +128,12 @@ namespace Set.Data
             if (!IsLoaded())
                 return;
 
-            AddToSave("BestlTime", "" + BestTime);
-            AddToSave("ToatalTime", "" + TotalTime);
-            AddToSave("ToatalCount", "" + TotalCount);
+            AddToSave(SetConstants.BestTimeKey, "" + BestTime);
+            AddToSave(SetConstants.TotalTimeKey, "" + TotalTime);
+            AddToSave(SetConstants.TotalCountKey, "" + TotalCount);
 
-            SaveArr("TypeCounts", TypeCounts);
-            SaveArr("TypeTimes", TypeTimes);
+            SaveArr(SetConstants.TypeCountsKey, TypeCounts);
+            SaveArr(SetConstants.TypeTimesKey, TypeTimes);
         }
 
         /// <summary>
@@ -166,7 +164,7 @@ namespace Set.Data
 
             // counts and times must each have at least five entries, in the same order as
             // TypeCounts.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Board.SET_TYPES_LEN; i++)
             {
                 TypeCounts[i] += counts[i];
                 TypeTimes[i] += times[i];
