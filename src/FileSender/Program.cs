@@ -14,9 +14,8 @@ namespace SET
             StreamReader read = new StreamReader(@".\ENVIOS\direccion.txt");
             string linea  = read.ReadLine();
             read.Close();
-            string dondex = linea;
             //se obtiene la direccion del servidor al cual enviar el archivo
-            var datos = dondex.Split('+');
+            var datos = linea.Split('+');
             string direccion = datos[0];
             //se obtiene carpeta y nombre del archivo a enviar
             string carpeta = datos[1];
