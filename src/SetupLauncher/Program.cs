@@ -15,10 +15,10 @@ namespace Set
             string rootPath;
 
             Assembly run = Assembly.GetExecutingAssembly();
-            string SetPath = run.Location;
+            string launcherPath = run.Location;
             // Strips the file name from the launcher's own path, so Setup.msi is looked up next to
             // the launcher rather than in the working directory.
-            rootPath = SetPath.Remove(SetPath.LastIndexOf("\\"));
+            rootPath = launcherPath.Remove(launcherPath.LastIndexOf("\\"));
 
             try
             {
@@ -29,24 +29,24 @@ namespace Set
                 {
                     if (MessageBox.Show("您已安装本产品,是否需要卸载并继续安装？", "Nbimer族助手", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
-                        Process UninstallPross = new Process();
-                        UninstallPross.StartInfo.FileName = @"C:\Windows\System32\msiexec.exe";
+                        Process uninstallProcess = new Process();
+                        uninstallProcess.StartInfo.FileName = @"C:\Windows\System32\msiexec.exe";
                         // /qr runs the removal with a reduced user interface.
-                        UninstallPross.StartInfo.Arguments = @"/x {AFA9A5D9-42CE-4C6E-9784-583FB5F0B10A} /qr";
-                        UninstallPross.Start();
+                        uninstallProcess.StartInfo.Arguments = @"/x {AFA9A5D9-42CE-4C6E-9784-583FB5F0B10A} /qr";
+                        uninstallProcess.Start();
                         // Kill throws on a process that has already exited, which would skip Setup.msi.
-                        if (UninstallPross.HasExited == true)
-                            try { UninstallPross.Kill(); } catch (InvalidOperationException) { }
+                        if (uninstallProcess.HasExited == true)
+                            try { uninstallProcess.Kill(); } catch (InvalidOperationException) { }
 
-                        if (UninstallPross != null)
+                        if (uninstallProcess != null)
                         {
                             // Blocks until msiexec finishes removing the old product, so Setup.msi
                             // is not started while the uninstall is still running.
-                            UninstallPross.WaitForExit();
-                            UninstallPross.Dispose();
+                            uninstallProcess.WaitForExit();
+                            uninstallProcess.Dispose();
                             string execPath = rootPath + "\\Setup.msi";
-                            Process installPross = Process.Start(execPath);
-                            installPross?.Dispose();
+                            Process installProcess = Process.Start(execPath);
+                            installProcess?.Dispose();
                         }
                     }
 
@@ -54,8 +54,8 @@ namespace Set
                 else
                 {
                     string execPath = rootPath + "\\Setup.msi";
-                    Process installPross = Process.Start(execPath);
-                    installPross?.Dispose();
+                    Process installProcess = Process.Start(execPath);
+                    installProcess?.Dispose();
                 }
             }
             catch (Exception e)
