@@ -319,7 +319,7 @@ namespace Set.Data
             // keys we've got in changes.
             System.IO.IsolatedStorage.IsolatedStorageSettings settings =
                     System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings;
-            bool needsSave = false;
+            bool removed = false;
             // One lock over it all, so the timer's Save can't write the settings in between.
             lock (changes)
             {
@@ -329,10 +329,10 @@ namespace Set.Data
                     if (settings.Contains(key))
                     {
                         settings.Remove(key);
-                        needsSave = true;
+                        removed = true;
                     }
                 }
-                if (needsSave)
+                if (removed)
                     settings.Save();
             }
         }
